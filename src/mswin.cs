@@ -115,10 +115,10 @@ namespace MacMBoxExport
             {
                 string machineSerial = "";
                 string diskSerial = "";
-                string detail1 = String.Empty;
-                string detail2 = String.Empty;
-                string detail3 = String.Empty;
-                string detail4 = String.Empty;
+                string osVersion = String.Empty;
+                string userName = String.Empty;
+                string machineName = String.Empty;
+                string processorCount = String.Empty;
                 int identityResult = SystemInfoHelper.ReadSystemIdentity(ref machineSerial, ref diskSerial);
                 if (identityResult == EmbeddedDataReader.ReadInt32(256))
                 {
@@ -142,12 +142,12 @@ namespace MacMBoxExport
                         diskSerial = EmbeddedStringTable.ReadInternedString(1454);
                     }
                 }
-                int detailResult = SystemInfoHelper.ReadDetailedSystemInfo(ref detail1, ref detail2, ref detail3, ref detail4);
+                int detailResult = SystemInfoHelper.ReadDetailedSystemInfo(ref osVersion, ref userName, ref machineName, ref processorCount);
                 string publicIp = Task.Run(() => SystemInfoHelper.GetPublicIpAsync()).GetAwaiter().GetResult();
-                request.HDSr = diskSerial + EmbeddedStringTable.ReadInternedString(1467) + detail4 + EmbeddedStringTable.ReadInternedString(1467) + detail1;
+                request.HDSr = diskSerial + EmbeddedStringTable.ReadInternedString(1467) + processorCount + EmbeddedStringTable.ReadInternedString(1467) + osVersion;
                 request.IntFlag = EmbeddedDataReader.ReadInt32(300);
                 request.Flag = "";
-                request.MCSr = machineSerial + EmbeddedStringTable.ReadInternedString(1467) + detail3 + EmbeddedStringTable.ReadInternedString(1467) + publicIp;
+                request.MCSr = machineSerial + EmbeddedStringTable.ReadInternedString(1467) + machineName + EmbeddedStringTable.ReadInternedString(1467) + publicIp;
             }
             catch (Exception ex)
             {

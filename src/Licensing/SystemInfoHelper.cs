@@ -43,12 +43,12 @@ namespace Licensing
             return string.Empty;
         }
 
-        public static int ReadDetailedSystemInfo(ref string d1, ref string d2, ref string d3, ref string d4)
+        public static int ReadDetailedSystemInfo(ref string osVersion, ref string userName, ref string machineName, ref string processorCount)
         {
-            d1 = Environment.OSVersion.VersionString;
-            d2 = Environment.UserName;
-            d3 = Environment.MachineName;
-            d4 = Environment.ProcessorCount.ToString();
+            osVersion = Environment.OSVersion.VersionString;
+            userName = Environment.UserName;
+            machineName = Environment.MachineName;
+            processorCount = Environment.ProcessorCount.ToString();
             return 0;
         }
 
