@@ -142,7 +142,7 @@ namespace MacMBoxExport
                         diskSerial = EmbeddedStringTable.ReadInternedString(1454);
                     }
                 }
-                int detailResult = SystemInfoHelper.ReadDetailedSystemInfo(ref osVersion, ref userName, ref machineName, ref processorCount);
+                SystemInfoHelper.ReadDetailedSystemInfo(ref osVersion, ref userName, ref machineName, ref processorCount);
                 string publicIp = Task.Run(() => SystemInfoHelper.GetPublicIpAsync()).GetAwaiter().GetResult();
                 request.HDSr = diskSerial + EmbeddedStringTable.ReadInternedString(1467) + processorCount + EmbeddedStringTable.ReadInternedString(1467) + osVersion;
                 request.IntFlag = EmbeddedDataReader.ReadInt32(300);
