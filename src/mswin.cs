@@ -92,7 +92,7 @@ namespace MacMBoxExport
                             int separatorIndex = four.LastIndexOf(EmbeddedStringTable.ReadInternedString(1347));
                             if (separatorIndex != EmbeddedDataReader.ReadInt32(248))
                             {
-                                ProductSuffix = four.Substring(EmbeddedDataReader.ReadInt32(252), four.Length - (four.Length - separatorIndex));
+                                ProductSuffix = four.Substring(EmbeddedDataReader.ReadInt32(252), separatorIndex);
                             }
                         }
                         catch
